@@ -143,7 +143,7 @@ public class AdManager : MonoBehaviour
         }
     }
 
-    public static void Show(string tag, Callback callback)
+    public static void Show(string tag, Callback callback = null)
     {
         if (instance != null)
         {

@@ -420,7 +420,7 @@ public class GameManager : MonoBehaviour {
 		Save();
 	}
 	
-	public static void CoolDown(string vehicle, bool save=true) {
+	public static void CoolDown(string vehicle=null, bool save=true) {
 		if (instance != null) {
 			instance._CoolDown(vehicle, save);
 		}

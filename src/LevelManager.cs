@@ -206,7 +206,7 @@ public class LevelManager : MonoBehaviour
 		}
 		else if(carScript.outOfFuel)
 		{
-			label = "OUF OF FUEL";
+			label = "OUT OF FUEL";
 			result = "fuel";
 		}
 		else
