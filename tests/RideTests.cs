@@ -120,8 +120,8 @@ public class RideTests : GameTest {
 			Run("wait 0.02");
 		}
 		server.Close();
-		Assert.StartsWith("/init?guid=" + game.playerData.guid, posts[0]);
-		Assert.Contains("/ride?guid=" + game.playerData.guid + "&world=forest&vehicle=rusty&upgrades=1%2C1%2C1%2C1&reason=gaveup&meters=12&coins=30&time=", posts[1]);
+		Assert.Contains(posts, p => p == "/init?guid=" + game.playerData.guid);
+		Assert.Contains(posts, p => p.StartsWith("/ride?guid=" + game.playerData.guid + "&world=forest&vehicle=rusty&upgrades=1%2C1%2C1%2C1&reason=gaveup&meters=12&coins=30&time="));
 
 		Run("click Next");
 		Run("click SelectWorld");

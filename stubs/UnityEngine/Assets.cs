@@ -83,8 +83,6 @@ namespace UnityEngine
         double playedAt = -1;
         int sent;
 
-        public bool isPlaying { get { return playedAt >= 0; } }
-
         public bool Play()
         {
             if (clip == null) return false;

@@ -9,22 +9,12 @@ namespace UnityEngine
     {
         public AudioClip clip;
         public float pitch = 1;
-        public float volume = 1;
         public bool ignoreListenerPause;
         public bool ignoreListenerVolume;
 
-        // Stand-in: how often it played (a disabled source does not play, as in Unity) and the last clip played.
-        public int plays;
-        public AudioClip lastPlayed;
+        public void Play() { }
 
-        public void Play() { PlayOneShot(clip); }
-
-        public void PlayOneShot(AudioClip clip)
-        {
-            if (!isActiveAndEnabled) return;
-            plays++;
-            lastPlayed = clip;
-        }
+        public void PlayOneShot(AudioClip clip) { }
     }
 
     public class AudioListener : Behaviour

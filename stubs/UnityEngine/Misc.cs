@@ -30,7 +30,6 @@ namespace UnityEngine
         public static float deltaTime { get; internal set; } = Host.frameTime;
         public static float fixedDeltaTime { get; internal set; } = Host.frameTime;
         public static float timeScale { get; set; } = 1;
-        public static int frameCount { get { return Engine.frame; } }
     }
 
     public static class Input
@@ -71,7 +70,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) { Console.WriteLine(message); }
-        public static void LogWarning(object message) { Console.WriteLine(message); }
         public static void LogError(object message) { Console.WriteLine(message); }
         public static void LogException(Exception exception) { Console.WriteLine(exception); }
     }
@@ -91,7 +89,6 @@ namespace UnityEngine
 
         public static int GetInt(string key, int defaultValue = 0) { return data.ints.TryGetValue(key, out int v) ? v : defaultValue; }
         public static string GetString(string key, string defaultValue = "") { return data.strings.TryGetValue(key, out string v) ? v : defaultValue; }
-        public static bool HasKey(string key) { return data.ints.ContainsKey(key) || data.strings.ContainsKey(key); }
 
         public static void SetInt(string key, int value)
         {
@@ -122,8 +119,6 @@ namespace UnityEngine
     {
         internal static Dictionary<string, Object> cache = new Dictionary<string, Object>();
         static JsonSerializerOptions options = new JsonSerializerOptions { IncludeFields = true };
-
-        public static T Load<T>(string path) where T : Object { return Load(path) as T; }
 
         public static Object Load(string path)
         {
@@ -156,13 +151,11 @@ namespace UnityEngine
     }
 
     // A real HTTP request in the background; a coroutine yielding it resumes once it is done.
-    public sealed class WWW : IDisposable
+    public sealed class WWW
     {
         static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
         readonly Task task;
         string body = "", failure;
-
-        public WWW(string url) : this(url, null) { }
 
         public WWW(string url, WWWForm form)
         {
@@ -174,9 +167,7 @@ namespace UnityEngine
         {
             try
             {
-                HttpResponseMessage response = form == null
-                    ? await client.GetAsync(url).ConfigureAwait(false)
-                    : await client.PostAsync(url, new FormUrlEncodedContent(form.fields)).ConfigureAwait(false);
+                HttpResponseMessage response = await client.PostAsync(url, new FormUrlEncodedContent(form.fields)).ConfigureAwait(false);
                 using (response)
                 {
                     body = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
@@ -193,14 +184,12 @@ namespace UnityEngine
         public bool isDone { get { return task.IsCompleted; } }
         public string text { get { return isDone ? body : ""; } }
         public string error { get { return isDone ? failure : null; } }
-
-        public void Dispose() { }
     }
 }
 
 namespace UnityEngine.Analytics
 {
-    public enum AnalyticsResult { Ok, NotInitialized, AnalyticsDisabled, TooManyItems, SizeLimitReached, TooManyRequests, InvalidData, UnsupportedPlatform }
+    public enum AnalyticsResult { Ok }
 
     // Each event is one console line.
     public static class Analytics

@@ -24,8 +24,6 @@ namespace UnityEngine
             set { if (this is Component c) c.go._name = value; else _name = value; }
         }
 
-        public int GetInstanceID() { return id; }
-
         public override string ToString() { return name + " (" + GetType().FullName + ")"; }
 
         public override bool Equals(object other) { return base.Equals(other); }
@@ -250,8 +248,6 @@ namespace UnityEngine
     public class ScriptableObject : Object
     {
         public static ScriptableObject CreateInstance(Type type) { return (ScriptableObject)Activator.CreateInstance(type, true); }
-
-        public static T CreateInstance<T>() where T : ScriptableObject { return (T)CreateInstance(typeof(T)); }
     }
 
     public class YieldInstruction { }

@@ -17,8 +17,6 @@ namespace UnityEngine
             else ignored.Remove(LayerPair(layer1, layer2));
         }
 
-        public static bool GetIgnoreLayerCollision(int layer1, int layer2) { return ignored.Contains(LayerPair(layer1, layer2)); }
-
         static bool Doomed(Collider2D c) { return Engine.toDestroy.Contains(c) || Engine.toDestroy.Contains(c.go); }
 
         static int LayerPair(int a, int b) { return Math.Min(a, b) * 32 + Math.Max(a, b); }
@@ -110,18 +108,6 @@ namespace UnityEngine
         }
     }
 
-    public class CircleCollider2D : Collider2D
-    {
-        public float radius = 0.5f;
-
-        internal override Bounds WorldBounds()
-        {
-            Vector3 s = transform.lossyScale;
-            float d = 2 * radius * Math.Max(Math.Abs(s.x), Math.Abs(s.y));
-            return new Bounds(transform.TransformPoint(offset), new Vector3(d, d, 0));
-        }
-    }
-
     public class PolygonCollider2D : Collider2D
     {
         // A unit square by default.
@@ -151,10 +137,6 @@ namespace UnityEngine
     public class PhysicsMaterial2D : Object
     {
         public float friction = 0.4f;
-        public float bounciness;
-
-        public PhysicsMaterial2D() { }
-        public PhysicsMaterial2D(string name) { this.name = name; }
     }
 
     public class Joint2D : Behaviour

@@ -1,10 +1,9 @@
 // Stand-in for the Unity engine: the transform hierarchy (translation and scale; rotation is stored, not applied).
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         internal Transform parentT;
         internal List<Transform> children = new List<Transform>();
@@ -39,9 +38,7 @@ namespace UnityEngine
         public Transform GetChild(int index) { return children[index]; }
 
         // A direct child by name.
-        public Transform FindChild(string name) { return Find(name); }
-
-        public Transform Find(string name) { return children.Find(c => c.name == name); }
+        public Transform FindChild(string name) { return children.Find(c => c.name == name); }
 
         public void SetParent(Transform parent) { SetParent(parent, true); }
 
@@ -71,8 +68,6 @@ namespace UnityEngine
             Vector3 p = parentT is null ? position : parentT.InverseTransformPoint(position);
             return Divide(p - lp, ls);
         }
-
-        public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
 
         static Vector3 Divide(Vector3 a, Vector3 b)
         {
