@@ -581,7 +581,6 @@ public static class Example {
 		LevelManager manager = level.AddComponent<LevelManager>();
 		manager.startPosition = Vector3.zero;
 		Obj("Finish", level.transform, 60, 0);
-		manager.testCarPrefab = rusty;
 
 		GameObject camera = new GameObject("Camera");
 		camera.AddComponent<Camera>();

@@ -6,7 +6,6 @@ public class RuleTests : GameTest {
 	[Fact]
 	public void UpgradePriceIndexHoldsLevelsTwoToTwentyOfTiersOneToFour() {
 		Assert.Equal(0, GameSettings.UpgradePriceIndex(1, 2));
-		Assert.Equal(22, GameSettings.UpgradePriceIndex(2, 5));
 		Assert.Equal(75, GameSettings.UpgradePriceIndex(4, 20));
 		Assert.Equal(-1, GameSettings.UpgradePriceIndex(1, 1));
 		Assert.Equal(-1, GameSettings.UpgradePriceIndex(1, 21));

@@ -308,12 +308,6 @@ namespace UnityEngine
         {
             if (!original) throw new ArgumentException("The Object you want to instantiate is null.");
             GameObject source = original as GameObject ?? (original as Component)?.go;
-            if (source is null)
-            {
-                Object copy = original.Copy();
-                copy.name = original.name + "(Clone)";
-                return copy;
-            }
             var map = new Dictionary<Object, Object>();
             var made = new List<GameObject>();
             GameObject root = CopyTree(source, map, made);
