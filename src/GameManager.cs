@@ -469,8 +469,11 @@ public class GameManager : MonoBehaviour {
 		BinaryFormatter formatter = new BinaryFormatter();
 		FileStream file = File.Create(Application.persistentDataPath + "/data");
 		
-		formatter.Serialize(file, this.playerData);
-		file.Close();
+		try {
+			formatter.Serialize(file, this.playerData);
+		} finally {
+			file.Close();
+		}
 	}
 	
 	public void Load() {

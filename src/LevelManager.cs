@@ -128,7 +128,10 @@ public class LevelManager : MonoBehaviour
 
 	public void Pause()
 	{
-		AudioManager.instance.SetMusicMixerSnapshot(AudioManager.instance.pausedSnapshot);
+		if(AudioManager.instance != null)
+		{
+			AudioManager.instance.SetMusicMixerSnapshot(AudioManager.instance.pausedSnapshot);
+		}
 		AudioListener.pause = true;
 		Time.timeScale = 0;
 		if(recording)
@@ -139,7 +142,10 @@ public class LevelManager : MonoBehaviour
 
 	public void Resume()
 	{
-		AudioManager.instance.SetMusicMixerSnapshot(AudioManager.instance.gameplaySnapshot);
+		if(AudioManager.instance != null)
+		{
+			AudioManager.instance.SetMusicMixerSnapshot(AudioManager.instance.gameplaySnapshot);
+		}
 		AudioListener.pause = false;
 		Time.timeScale = 1;
 		if(recording)
@@ -186,7 +192,10 @@ public class LevelManager : MonoBehaviour
 
 	public void GameOver()
 	{
-		AudioManager.instance.SetMusicMixerSnapshot(AudioManager.instance.wastedSnapshot);
+		if(AudioManager.instance != null)
+		{
+			AudioManager.instance.SetMusicMixerSnapshot(AudioManager.instance.wastedSnapshot);
+		}
 		AudioListener.pause = true;
 		Time.timeScale = 0;
 		playing = false;
@@ -223,7 +232,10 @@ public class LevelManager : MonoBehaviour
 			GameManager.CoolDown();
 		}
 
-		GameManager.instance.SaveRide(result, (int)meters, coins, (int)Time.timeSinceLevelLoad);
+		if(GameManager.instance != null)
+		{
+			GameManager.instance.SaveRide(result, (int)meters, coins, (int)Time.timeSinceLevelLoad);
+		}
 		if(recording)
 		{
 			Everyplay.StopRecording();

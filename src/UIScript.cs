@@ -105,7 +105,9 @@ public class UIScript : MonoBehaviour {
         gameOverText.text = text;
         gameOverDistanceText.text = "DISTANCE: " + meters + "m";
         gameOverCoinText.text = "COINS: " + coins;
-        leaderboard.world = GameManager.instance.world.ToLower();
+        if (GameManager.instance != null) {
+            leaderboard.world = GameManager.instance.world.ToLower();
+        }
 
         watchReplayButton.gameObject.SetActive(replayAvailable);
 

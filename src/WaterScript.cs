@@ -113,5 +113,6 @@ public class WaterScript : MonoBehaviour {
 
         Gizmos.color = new Color(.44705883f, .7921569f, .9098039f, .5f);
         Gizmos.DrawMesh(mesh);
+        DestroyImmediate(mesh);
     }
 }

@@ -69,9 +69,14 @@ public class RideTests : GameTest {
 	[InlineData("move 40", "WASTED")]
 	[InlineData("empty", "OUT OF FUEL")]
 	[InlineData("give up", "YOU GAVE UP")]
+	[InlineData("empty without audio", "OUT OF FUEL")]
 	public void ARideEndsEachWayWithItsLabel(string how, string label) {
 		CarScript car = Ride();
-		if (how == "empty") {
+		if (how == "empty without audio") {
+			UnityEngine.Object.Destroy(AudioManager.instance.gameObject);
+			AudioManager.instance = null;
+		}
+		if (how.StartsWith("empty")) {
 			car.remainingFuel = 0;
 		}
 		else if (how == "give up") {

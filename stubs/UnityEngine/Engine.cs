@@ -277,7 +277,7 @@ namespace UnityEngine
             foreach (Transform child in t.children) Collect(child, tree);
         }
 
-        static void DestroyNow(Object o)
+        internal static void DestroyNow(Object o)
         {
             if (o.destroyed) return;
             if (o is GameObject g)

@@ -54,6 +54,11 @@ namespace UnityEngine
             if (obj) Engine.toDestroy.Add(obj);
         }
 
+        public static void DestroyImmediate(Object obj)
+        {
+            if (obj) Engine.DestroyNow(obj);
+        }
+
         public static void DontDestroyOnLoad(Object target)
         {
             GameObject g = target as GameObject ?? (target as Component)?.go;
