@@ -56,7 +56,7 @@ public class GameManager : MonoBehaviour {
 			instance = this;
 			DontDestroyOnLoad(gameObject);
 			
-			settings = (GameSettings) Resources.Load("GameSettings");
+			settings = (GameSettings) Resources.Load(GameSettings.file);
 
 			Load();
 			
@@ -377,24 +377,24 @@ public class GameManager : MonoBehaviour {
 		// 1: last updated
 		
 		if (playerData.temperatures.ContainsKey(vehicle)) {
-			long[] thingy = playerData.temperatures[vehicle];
+			long[] temperature = playerData.temperatures[vehicle];
 			
-			if (thingy[0] > 0) {
-				long timeDifference = GetTimestamp() - thingy[1];
+			if (temperature[0] > 0) {
+				long timeDifference = GetTimestamp() - temperature[1];
 				long coolDownDifference = timeDifference / settings.coolDownInterval;
 				
 				if (coolDownDifference > 0) {
-					if (thingy[0] <= coolDownDifference) {
-						thingy = new long[2];
+					if (temperature[0] <= coolDownDifference) {
+						temperature = new long[2];
 					}
 					else {
-						thingy[0] -= coolDownDifference;
-						thingy[1] += coolDownDifference * settings.coolDownInterval;
+						temperature[0] -= coolDownDifference;
+						temperature[1] += coolDownDifference * settings.coolDownInterval;
 					}
 				}
 			}
 			
-			return thingy;
+			return temperature;
 		}
 		else {
 			return new long[2];
@@ -402,21 +402,21 @@ public class GameManager : MonoBehaviour {
 	}
 	
 	public void IncreaseTemperature(string vehicle) {
-		long[] thingy = GetTemperature(vehicle);
+		long[] temperature = GetTemperature(vehicle);
 		
-		if (thingy[0] == 0) {
-			thingy[0] = playerData.unlockedVehicles.Count > 1 ? 2 : 1;
-			thingy[1] = GetTimestamp();
+		if (temperature[0] == 0) {
+			temperature[0] = playerData.unlockedVehicles.Count > 1 ? 2 : 1;
+			temperature[1] = GetTimestamp();
 		}
 		else {
-			thingy[0] += 1;
+			temperature[0] += 1;
 			
-			if (thingy[0] < 10 && playerData.unlockedVehicles.Count > 1) {
-				thingy[0] += 1;
+			if (temperature[0] < 10 && playerData.unlockedVehicles.Count > 1) {
+				temperature[0] += 1;
 			}
 		}
 		
-		playerData.temperatures[vehicle] = thingy;
+		playerData.temperatures[vehicle] = temperature;
 		Save();
 	}
 	
@@ -431,13 +431,13 @@ public class GameManager : MonoBehaviour {
 			vehicle = carScript.identifier;
 		}
 
-		long[] thingy = GetTemperature(vehicle);
+		long[] temperature = GetTemperature(vehicle);
 		
-		if (thingy[0] > 0) {
-			thingy[0] -= 1;
+		if (temperature[0] > 0) {
+			temperature[0] -= 1;
 		}
 		
-		playerData.temperatures[vehicle] = thingy;
+		playerData.temperatures[vehicle] = temperature;
 		
 		if (save)
 			Save();
