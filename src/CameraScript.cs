@@ -14,7 +14,7 @@ public class CameraScript : MonoBehaviour {
         // Initialize
         camera = GetComponent<Camera>();
         // About 16:9 gives size 4; narrower screens get a larger size, e.g. 4:3 gives about 5.5.
-        camera.orthographicSize = 4 + (1.77f - (float)Screen.width/(float)Screen.height) * 3.5f;
+        camera.orthographicSize = 4 + (1.77f - (float)Screen.width/Screen.height) * 3.5f;
 
         // player must be assigned before Start, otherwise this throws.
         transform.position = smoothPosition = player.transform.position + offset;
